@@ -25,7 +25,7 @@ public class Form1Tests
         Directory.CreateDirectory(Path.Combine(dir, "prt_db", "subjmal"));
         Directory.CreateDirectory(Path.Combine(dir, "hwp"));
         foreach (string file in Directory.GetFiles(Path.Combine(shipped, "prt_db", "subjmal")).Concat(Directory.GetFiles(shipped, "*.ini")))
-            File.Copy(file, dir + file.Substring(shipped.TrimEnd('/').Length));
+            File.Copy(file, Path.Combine(dir, file.Substring(shipped.Length).TrimStart(Path.DirectorySeparatorChar)));
         using (var db = new SqliteConnection("Data Source=" + Path.Combine(dir, "bname.mdb")))
         {
             db.Open();
