@@ -11,15 +11,9 @@ namespace System.Data.OleDb
 
         public OleDbConnection(string connectionString)
         {
-            string file = "";
-            foreach (string part in connectionString.Split(';'))
-            {
-                string[] pair = part.Split(new[] { '=' }, 2);
-                if (pair.Length == 2 && pair[0].Trim().Equals("Data Source", StringComparison.OrdinalIgnoreCase))
-                    file = pair[1].Trim();
-            }
+            var parts = new Common.DbConnectionStringBuilder { ConnectionString = connectionString };
             // Like Jet, a missing database file is an error, not a new empty database.
-            sqlite = new SqliteConnection("Data Source=" + file + ";FailIfMissing=True");
+            sqlite = new SqliteConnection("Data Source=" + parts["Data Source"] + ";FailIfMissing=True");
         }
 
         public void Open() { sqlite.Open(); }
