@@ -85,32 +85,40 @@ namespace dravalio.schoolmaster.hf_save_subjmal
 
             String conn_str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=bname.mdb";
             OleDbConnection myConnection3 = new OleDbConnection(conn_str);
-            myConnection3.Open();
-
-            // Closing brackets are stripped so each name stays inside its bracketed identifier.
-            string commandStr =
-                "Select bno, bname, bmw, [" + asubj.Replace("]", "") +
-                "] From [" + ban_name.Replace("]", "") + "] Where binout = '0' and bname <> '' order by bno";
-            OleDbCommand myCommand = new OleDbCommand(commandStr, myConnection3);
-            OleDbDataReader reader = myCommand.ExecuteReader();
-            while (reader.Read())
+            OleDbDataReader reader = null;
+            // The reader and connection are released also when the query fails.
+            try
             {
-                list1.Add(reader[0].ToString());
-                list2.Add(reader[1].ToString());
-                list3.Add(reader[2].ToString());
-                // An empty comment stays empty. Others end in exactly one period: "Good.." becomes
-                // "Good.".
-                if (reader[3].ToString() == "" || reader[3].ToString() == null)
+                myConnection3.Open();
+
+                // Closing brackets are stripped so each name stays inside its bracketed identifier.
+                string commandStr =
+                    "Select bno, bname, bmw, [" + asubj.Replace("]", "") +
+                    "] From [" + ban_name.Replace("]", "") + "] Where binout = '0' and bname <> '' order by bno";
+                OleDbCommand myCommand = new OleDbCommand(commandStr, myConnection3);
+                reader = myCommand.ExecuteReader();
+                while (reader.Read())
                 {
-                    list4.Add(reader[3].ToString());
-                }
-                else
-                {
-                    list4.Add(reader[3].ToString().TrimEnd('.') + ".");
+                    list1.Add(reader[0].ToString());
+                    list2.Add(reader[1].ToString());
+                    list3.Add(reader[2].ToString());
+                    // An empty comment stays empty. Others end in exactly one period: "Good.." becomes
+                    // "Good.".
+                    if (reader[3].ToString() == "" || reader[3].ToString() == null)
+                    {
+                        list4.Add(reader[3].ToString());
+                    }
+                    else
+                    {
+                        list4.Add(reader[3].ToString().TrimEnd('.') + ".");
+                    }
                 }
             }
-            reader.Close();
-            myConnection3.Close();
+            finally
+            {
+                if (reader != null) reader.Close();
+                myConnection3.Close();
+            }
             cont = list1.Count;
 
             // This return must come before the division by cont below. It also guarantees the
