@@ -36,109 +36,109 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             char term_chr_ch = asubj[2];
             string term_chr = term_chr_ch.ToString();
 
-            string asubj2 = asubj.Substring(0, 2);
-            if (asubj2 == "바생") 
+            string title = asubj.Substring(0, 2);
+            if (title == "바생") 
             {
-                asubj2 = "바른생활과 학기말 종합의견";
+                title = "바른생활과 학기말 종합의견";
             }
-            else if (asubj2 == "슬생")
+            else if (title == "슬생")
             {
-                asubj2 = "슬기로운생활과 학기말 종합의견";
+                title = "슬기로운생활과 학기말 종합의견";
             }
-            else if (asubj2 == "즐생")
+            else if (title == "즐생")
             {
-                asubj2 = "즐거운생활과 학기말 종합의견";
+                title = "즐거운생활과 학기말 종합의견";
             }
-            else if (asubj2 == "창체")
+            else if (title == "창체")
             {
-                asubj2 = "창의적 체험활동 상황";
+                title = "창의적 체험활동 상황";
             }
-            else if (asubj2 == "종합")
+            else if (title == "종합")
             {
-                asubj2 = "행동특성 및 종합의견";
+                title = "행동특성 및 종합의견";
             }
             else
             {
-                asubj2 += "과 학기말 종합의견";
+                title += "과 학기말 종합의견";
             }
 
-            // Layout switches are fixed: one comment column, with fjang and fjmk both on.
-            int n1 = 0;
-            int n2 = 0;
+            // Layout switches are fixed: one comment column, with with_gender_cells and with_gender_col both on.
+            int comments_width = 0;
+            int pupils_height = 0;
             int ncol = 1;
-            int cont = 10;
-            bool fjang = true;
-            bool fjmk = true;
-            List<string> list1 = new List<string>();
-            List<string> list2 = new List<string>();
-            List<string> list3 = new List<string>();
-            List<string> list4 = new List<string>();
+            int pupil_count = 10;
+            bool with_gender_cells = true;
+            bool with_gender_col = true;
+            List<string> bno_list = new List<string>();
+            List<string> bname_list = new List<string>();
+            List<string> bmw_list = new List<string>();
+            List<string> comment_list = new List<string>();
 
             string ban_name = "ban";
-            // "d" reads table "ban" and takes the title from usd.ini. Otherwise hak_ban must hold
+            // "d" reads table "ban" and takes the heading from usd.ini. Otherwise hak_ban must hold
             // an underscore: "3_4" reads table "34".
             if (hak_ban != "d")
             {
-                string[] splitsu = hak_ban.Split('_');
-                ban_name = splitsu[0].ToString() + splitsu[1].ToString();
+                string[] grade_ban = hak_ban.Split('_');
+                ban_name = grade_ban[0].ToString() + grade_ban[1].ToString();
             }
 
             String conn_str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=bname.mdb";
-            OleDbConnection myConnection3 = new OleDbConnection(conn_str);
+            OleDbConnection myConnection = new OleDbConnection(conn_str);
             OleDbDataReader reader = null;
             // The reader and connection are released also when the query fails.
             try
             {
-                myConnection3.Open();
+                myConnection.Open();
 
                 // Closing brackets are stripped so each name stays inside its bracketed identifier.
                 string commandStr =
                     "Select bno, bname, bmw, [" + asubj.Replace("]", "") +
                     "] From [" + ban_name.Replace("]", "") + "] Where binout = '0' and bname <> '' order by bno";
-                OleDbCommand myCommand = new OleDbCommand(commandStr, myConnection3);
+                OleDbCommand myCommand = new OleDbCommand(commandStr, myConnection);
                 reader = myCommand.ExecuteReader();
                 while (reader.Read())
                 {
-                    list1.Add(reader[0].ToString());
-                    list2.Add(reader[1].ToString());
-                    list3.Add(reader[2].ToString());
+                    bno_list.Add(reader[0].ToString());
+                    bname_list.Add(reader[1].ToString());
+                    bmw_list.Add(reader[2].ToString());
                     // An empty comment stays empty. Others end in exactly one period: "Good.." becomes
                     // "Good.".
                     if (reader[3].ToString() == "" || reader[3].ToString() == null)
                     {
-                        list4.Add(reader[3].ToString());
+                        comment_list.Add(reader[3].ToString());
                     }
                     else
                     {
-                        list4.Add(reader[3].ToString().TrimEnd('.') + ".");
+                        comment_list.Add(reader[3].ToString().TrimEnd('.') + ".");
                     }
                 }
             }
             finally
             {
                 if (reader != null) reader.Close();
-                myConnection3.Close();
+                myConnection.Close();
             }
-            cont = list1.Count;
+            pupil_count = bno_list.Count;
 
-            // This return must come before the division by cont below. It also guarantees the
+            // This return must come before the division by pupil_count below. It also guarantees the
             // list[0] reads further down.
-            if (list1.Count < 1)
+            if (bno_list.Count < 1)
             {
                 MessageBox.Show("학생명부에 명단이 입력되지 않았습니다. " +
                                 "먼저 학생 명부에 명단을 입력하시기 바랍니다."); return;
             }
 
-            n2 = 66090;
+            pupils_height = 66090;
 
-            n1 = 44188;
-            if (fjmk == true) n1 = n1 - 1952;
+            comments_width = 44188;
+            if (with_gender_col == true) comments_width = comments_width - 1952;
 
-            // Each row's height is its share of n2, clamped to 1184..3000. With 30 pupils it is
+            // Each row's height is its share of pupils_height, clamped to 1184..3000. With 30 pupils it is
             // 2203, with 60 it is 1101 and becomes 1184, with 20 it is 3304 and becomes 3000. rwid
             // is 44188 - 1952 = 42236 for one column.
-            int rhei = n2 / cont;
-            int rwid = n1 / ncol;
+            int rhei = pupils_height / pupil_count;
+            int rwid = comments_width / ncol;
             //rhel이 너무 작으면 임의로 조정
             if (rhei < 1184)
             {
@@ -178,40 +178,40 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             else
             {
                 char[] splitcharu = new char[] { '_' };
-                string[] splitsuu = inicls.IniControl.getIni(@".\usd.ini", "login", "user").Split(splitcharu);
-                res_str.Replace("レ학교", g_si_g.get_text(splitsuu[0] + " " + splitsuu[1] + " <" + term_chr + "학기>"));
+                string[] grade_ban = inicls.IniControl.getIni(@".\usd.ini", "login", "user").Split(splitcharu);
+                res_str.Replace("レ학교", g_si_g.get_text(grade_ban[0] + " " + grade_ban[1] + " <" + term_chr + "학기>"));
             }
-            res_str.Replace("レ아동명부", asubj2);
+            res_str.Replace("レ아동명부", title);
 
-            // With one column and fjmk on, colsu is 4 and colend3 is 3. With 30 pupils rowend3 is
-            // 32 and colstart4 is 33.
+            // With one column and with_gender_col on, colsu is 4 and zone_end_col is 3. With 30 pupils zone_end_row is
+            // 32 and row_count is 33.
             int colsu = ncol + 2;
-            if (fjmk == true) colsu++;
+            if (with_gender_col == true) colsu++;
             res_str.Replace("レ타이틀콜스팬", colsu.ToString());
-            int colend3 = colsu - 1;
+            int zone_end_col = colsu - 1;
 
-            int rowend3 = cont + 2;
+            int zone_end_row = pupil_count + 2;
             res_str.Replace("レ셀존카운트", "1");
-            res_str.Replace("レ셀존엔드로", rowend3.ToString());
-            res_str.Replace("レ셀존엔드콜", colend3.ToString());
-            int colstart4 = rowend3 + 1;
-            int colend4 = colend3 + 1;
-            res_str.Replace("レ로카운트", colstart4.ToString());
-            res_str.Replace("レ콜카운트", colend4.ToString());
-            string rowx = "</ROW><ROW>";
+            res_str.Replace("レ셀존엔드로", zone_end_row.ToString());
+            res_str.Replace("レ셀존엔드콜", zone_end_col.ToString());
+            int row_count = zone_end_row + 1;
+            int col_count = zone_end_col + 1;
+            res_str.Replace("レ로카운트", row_count.ToString());
+            res_str.Replace("レ콜카운트", col_count.ToString());
+            string row_break = "</ROW><ROW>";
 
             tmp_str.Append(g_si_g.get_fromfile(direct_str + "3cell12"));
-            // Comment columns are numbered from rowperc, which is 3 when fjang is on.
-            int rowperc = 2;
-            if (fjang == true)
+            // Comment columns are numbered from comment_col, which is 3 when with_gender_cells is on.
+            int comment_col = 2;
+            if (with_gender_cells == true)
             {
                 tmp_str.Append(g_si_g.get_fromfile(direct_str + "3cell3"));
-                rowperc++;
+                comment_col++;
             }
             res_str.Append(tmp_str);
             tmp_str.Remove(0, tmp_str.Length);
 
-            int n = rowperc;
+            int n = comment_col;
             for (int ii = 0; ii < ncol; ii++)
             {
                 tmp_str.Append(tmp_3c4);
@@ -226,59 +226,59 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             tmp_str.Remove(0, tmp_str.Length);
 
             // 바닥쓰기
-            res_str.Append(rowx);
+            res_str.Append(row_break);
             // Pupil rows are numbered from 3, after the header rows.
-            int rowperc2 = 2;
-            rowperc2 += 1;
+            int row_addr = 2;
+            row_addr += 1;
             tmp_str.Append(tmp_c12);
-            if (fjang == true) tmp_str.Append(tmp_c3);
+            if (with_gender_cells == true) tmp_str.Append(tmp_c3);
             // The first pupil gets border value "3" and later pupils get "2", which is why it is
             // written outside the loop.
-            tmp_str.Replace("レ번", list1[0]);
-            tmp_str.Replace("レ명", g_si_g.get_text(list2[0]));
-            tmp_str.Replace("レ여", list3[0]);
+            tmp_str.Replace("レ번", bno_list[0]);
+            tmp_str.Replace("レ명", g_si_g.get_text(bname_list[0]));
+            tmp_str.Replace("レ여", bmw_list[0]);
             tmp_str.Replace("レ보드필", "3");
-            tmp_str.Replace("レ로에", rowperc2.ToString());
+            tmp_str.Replace("レ로에", row_addr.ToString());
             res_str.Append(tmp_str);
             tmp_str.Remove(0, tmp_str.Length);
 
-            n = rowperc;
+            n = comment_col;
             for (int ii = 0; ii < ncol; ii++)
             {
                 tmp_str.Append(tmp_c4);
                 tmp_str.Replace("レ콜에", n.ToString());
                 n = n + 1;
             }
-            tmp_str.Replace("レ내", g_si_g.get_text(list4[0]));
+            tmp_str.Replace("レ내", g_si_g.get_text(comment_list[0]));
             tmp_str.Replace("レ보드필", "3");
-            tmp_str.Replace("レ로에", rowperc2.ToString());
+            tmp_str.Replace("レ로에", row_addr.ToString());
             res_str.Append(tmp_str);
             tmp_str.Remove(0, tmp_str.Length);
 
-            for (int ii = 0; ii < cont - 1; ii++)
+            for (int ii = 0; ii < pupil_count - 1; ii++)
             {
-                res_str.Append(rowx);
+                res_str.Append(row_break);
                 tmp_str.Append(tmp_c12);
-                rowperc2++;
-                if (fjang == true) tmp_str.Append(tmp_c3);
-                tmp_str.Replace("レ번", list1[ii + 1]);
-                tmp_str.Replace("レ명", g_si_g.get_text(list2[ii + 1]));
-                tmp_str.Replace("レ여", list3[ii + 1]);
+                row_addr++;
+                if (with_gender_cells == true) tmp_str.Append(tmp_c3);
+                tmp_str.Replace("レ번", bno_list[ii + 1]);
+                tmp_str.Replace("レ명", g_si_g.get_text(bname_list[ii + 1]));
+                tmp_str.Replace("レ여", bmw_list[ii + 1]);
                 tmp_str.Replace("レ보드필", "2");
-                tmp_str.Replace("レ로에", rowperc2.ToString());
+                tmp_str.Replace("レ로에", row_addr.ToString());
                 res_str.Append(tmp_str);
                 tmp_str.Remove(0, tmp_str.Length);
 
-                n = rowperc;
+                n = comment_col;
                 for (int iii = 0; iii < ncol; iii++)
                 {
                     tmp_str.Append(tmp_c4);
                     tmp_str.Replace("レ콜에", n.ToString());
                     n = n + 1;
                 }
-                tmp_str.Replace("レ내", g_si_g.get_text(list4[ii + 1]));
+                tmp_str.Replace("レ내", g_si_g.get_text(comment_list[ii + 1]));
                 tmp_str.Replace("レ보드필", "2");
-                tmp_str.Replace("レ로에", rowperc2.ToString());
+                tmp_str.Replace("レ로에", row_addr.ToString());
 
                 res_str.Append(tmp_str);
                 tmp_str.Remove(0, tmp_str.Length);
