@@ -33,8 +33,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
         {
             // asubj needs at least three characters: the third is the term and the first two pick
             // the title, so "도덕1" gives term "1".
-            char term_chr_ch = asubj[2];
-            string term_chr = term_chr_ch.ToString();
+            string term_chr = asubj[2].ToString();
 
             string title = asubj.Substring(0, 2);
             if (title == "바생") 
@@ -63,10 +62,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             }
 
             // Layout switches are fixed: one comment column, with with_gender_cells and with_gender_col both on.
-            int comments_width = 0;
-            int pupils_height = 0;
             int ncol = 1;
-            int pupil_count = 10;
             bool with_gender_cells = true;
             bool with_gender_col = true;
             List<string> bno_list = new List<string>();
@@ -80,7 +76,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             if (hak_ban != "d")
             {
                 string[] grade_ban = hak_ban.Split('_');
-                ban_name = grade_ban[0].ToString() + grade_ban[1].ToString();
+                ban_name = grade_ban[0] + grade_ban[1];
             }
 
             String conn_str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=bname.mdb";
@@ -119,19 +115,19 @@ namespace dravalio.schoolmaster.hf_save_subjmal
                 if (reader != null) reader.Close();
                 myConnection.Close();
             }
-            pupil_count = bno_list.Count;
+            int pupil_count = bno_list.Count;
 
             // This return must come before the division by pupil_count below. It also guarantees the
-            // list[0] reads further down.
+            // [0] reads of the lists further down.
             if (bno_list.Count < 1)
             {
                 MessageBox.Show("학생명부에 명단이 입력되지 않았습니다. " +
                                 "먼저 학생 명부에 명단을 입력하시기 바랍니다."); return;
             }
 
-            pupils_height = 66090;
+            int pupils_height = 66090;
 
-            comments_width = 44188;
+            int comments_width = 44188;
             if (with_gender_col == true) comments_width = comments_width - 1952;
 
             // Each row's height is its share of pupils_height, clamped to 1184..3000. With 30 pupils it is
@@ -139,7 +135,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             // is 44188 - 1952 = 42236 for one column.
             int rhei = pupils_height / pupil_count;
             int rwid = comments_width / ncol;
-            //rhel이 너무 작으면 임의로 조정
+            //rhei가 너무 작거나 크면 임의로 조정
             if (rhei < 1184)
             {
                 rhei = 1184;
@@ -159,8 +155,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             string tmp_c3 = g_si_g.get_fromfile(direct_str + "4cell3");
             string tmp_c4 = g_si_g.get_fromfile(direct_str + "4cell4");
             res_str.Append(g_si_g.get_fromfile(direct_str + "1pre"));
-            char[] splitchar_jump = new char[] { 'ロ' };
-            string[] splitfont = inicls.IniControl.getIni(@".\printhml.ini", "gyangsic", "gfont").Split(splitchar_jump);
+            string[] splitfont = inicls.IniControl.getIni(@".\printhml.ini", "gyangsic", "gfont").Split('ロ');
             // These replacements run before 2tablehead is appended, so only tokens in 1pre are
             // filled. The gfont value needs at least six 'ロ'-separated parts.
             res_str.Replace("レ폰트1", splitfont[4]);
@@ -177,8 +172,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             }
             else
             {
-                char[] splitcharu = new char[] { '_' };
-                string[] grade_ban = inicls.IniControl.getIni(@".\usd.ini", "login", "user").Split(splitcharu);
+                string[] grade_ban = inicls.IniControl.getIni(@".\usd.ini", "login", "user").Split('_');
                 res_str.Replace("レ학교", g_si_g.get_text(grade_ban[0] + " " + grade_ban[1] + " <" + term_chr + "학기>"));
             }
             res_str.Replace("レ아동명부", title);
@@ -228,8 +222,7 @@ namespace dravalio.schoolmaster.hf_save_subjmal
             // 바닥쓰기
             res_str.Append(row_break);
             // Pupil rows are numbered from 3, after the header rows.
-            int row_addr = 2;
-            row_addr += 1;
+            int row_addr = 3;
             tmp_str.Append(tmp_c12);
             if (with_gender_cells == true) tmp_str.Append(tmp_c3);
             // The first pupil gets border value "3" and later pupils get "2", which is why it is
